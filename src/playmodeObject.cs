@@ -1,0 +1,9 @@
+using JetBrains.Annotations;
+using UnityEngine;
+
+public class playmodeObject
+{
+    public int tickOn;
+    public int allOneColor = 1;
+
+}
