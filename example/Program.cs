@@ -95,8 +95,9 @@ public static class Program
         System.Text.StringBuilder picture = new System.Text.StringBuilder();
         for (int y = top; y >= bottom; y--)
         {
-            for (int x = left; x <= right; x++) { picture.Append(tiles.TryGetValue((x, y), out (float, char) shown) ? shown.Item2 : ' '); }
-            picture.AppendLine();
+            System.Text.StringBuilder row = new System.Text.StringBuilder();
+            for (int x = left; x <= right; x++) { row.Append(tiles.TryGetValue((x, y), out (float, char) shown) ? shown.Item2 : ' '); }
+            picture.AppendLine(row.ToString().TrimEnd());
         }
         return picture.ToString();
     }
