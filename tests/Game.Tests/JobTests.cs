@@ -26,20 +26,23 @@ public class JobTests
     }
 
     [Fact]
-    public void SteeringMovesThePieceByTapOrHold()
+    public void SteeringMovesThePieceRedrawsThePathAndMovesTheCamera()
     {
-        Play play = new Play(1);
+        Play play = new Play(1); // a square piece, solid on its left
         var piece = play.Cells();
 
         play.Tap("leftArrow");
         Assert.Equal(Play.Moved(piece, -1, 0), play.Cells());
         play.Tap("upArrow");
         Assert.Equal(Play.Moved(piece, -1, 1), play.Cells());
-        play.Frames(30, "downArrow");
+        for (int i = 0; i < 4; i++) { play.Tap("leftArrow"); }
+        Assert.Equal("leftArrow(Clone)", play.logic.pathingGridArray[5, 6].name);
+
+        play.Frames(200, "upArrow");
+        Assert.True(play.logic.cameraTransform.position.y > 2);
+        play.Frames(200, "downArrow");
         Assert.Equal(0, play.Cells().Min(c => c.y));
-        play.Frames(60, "rightArrow");
-        Assert.Equal(19, play.Cells().Max(c => c.x));
-        Assert.Equal(4, play.Cells().Count);
+        Assert.True(play.logic.cameraTransform.position.y < 1);
     }
 
     [Fact]
@@ -122,6 +125,13 @@ public class JobTests
         Assert.True(play.Heard("sound: shoot1") >= 1);
         Assert.NotEqual(Quaternion.identity, tower.transform.rotation);
         Assert.Equal(20, play.logic.playerHealth);
+
+        play.Until(() => play.logic.bulletList.Count > 0);
+        GameObject bullet = play.logic.bulletList[0];
+        bullet.GetComponent<Rigidbody2D>().velocity = new Vector2(10, 0); // a miss, off to the side
+        play.Frames(150);
+        Assert.False(bullet);
+        Assert.DoesNotContain(bullet, play.logic.bulletList);
     }
 
     [Fact]

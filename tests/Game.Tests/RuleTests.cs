@@ -47,7 +47,7 @@ public class RuleTests
 
         play.Tap("x");
         play.Frames(100, "leftArrow");
-        play.Tap("x");
+        play.Tap("leftArrow", "x");
         Assert.Equal((0, 3), (play.Cells().Min(c => c.x), play.Cells().Max(c => c.x)));
     }
 
