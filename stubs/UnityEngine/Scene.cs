@@ -59,7 +59,8 @@ namespace UnityEngine.SceneManagement
                 if (behaviour.gameObject.activeSelf && !behaviour.gameObject.dying) { behaviour.Send("Update"); }
             }
 
-            objects.RemoveAll(gameObject => gameObject.destroyed = gameObject.dying);
+            foreach (GameObject gameObject in objects) { gameObject.destroyed = gameObject.dying; }
+            objects.RemoveAll(gameObject => gameObject.destroyed);
             return !Application.quitting;
         }
 

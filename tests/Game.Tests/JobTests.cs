@@ -143,6 +143,8 @@ public class JobTests
             play.logic.waveList[i].row = 0;
             play.logic.waveList[i].enemyList.Clear();
         }
+        play.Fill(5, 1, hollow: true);
+        play.logic.mainGrid[5, 1].isWall = 1;
         for (int i = 0; i < 4; i++) { play.Drop(); }
         play.Frames(1);
         Assert.Equal(1, play.Heard("sound: spawnActivate"));
@@ -154,6 +156,7 @@ public class JobTests
         Assert.Equal(1, play.Heard("sound: spawnMove"));
         Vector3 tile = play.logic.backgroundGridArray[5, 1].transform.position;
         Assert.Equal((tile.x, tile.y), (play.logic.enemySpawn.transform.position.x, play.logic.enemySpawn.transform.position.y));
+        Assert.Equal((0, 1), (play.logic.mainGrid[5, 1].isWall, play.logic.mainGrid[5, 1].isHollow));
     }
 
     [Fact]
