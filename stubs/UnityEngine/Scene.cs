@@ -24,7 +24,7 @@ namespace UnityEngine.SceneManagement
         public void Add(GameObject gameObject)
         {
             objects.Add(gameObject);
-            foreach (Component component in gameObject.components.ToArray())
+            foreach (Component component in gameObject.components)
             {
                 if (component is MonoBehaviour behaviour) { behaviour.Send("Awake"); }
             }
@@ -102,7 +102,7 @@ namespace UnityEngine.SceneManagement
 
         static void Tell(Collider2D collider, Collider2D other)
         {
-            foreach (Component component in collider.gameObject.components.ToArray())
+            foreach (Component component in collider.gameObject.components)
             {
                 if (component is MonoBehaviour behaviour) { behaviour.Send("OnTriggerEnter2D", other); }
             }
