@@ -61,9 +61,11 @@ public static class Program
     {
         Dictionary<(int, int), (float, char)> tiles = new Dictionary<(int, int), (float, char)>();
         int left = int.MaxValue, right = int.MinValue, bottom = int.MaxValue, top = int.MinValue;
+        // board tiles sit on whole tiles; panel tiles may sit half a tile off once the camera has moved
+        int Tile(float coordinate) => (int)Math.Floor(coordinate / tileSize + 0.25f);
         void Put(Vector3 position, float z, char c)
         {
-            (int, int) tile = ((int)Math.Round(position.x / tileSize), (int)Math.Round(position.y / tileSize));
+            (int, int) tile = (Tile(position.x), Tile(position.y));
             if (!tiles.TryGetValue(tile, out (float z, char c) shown) || z < shown.z) { tiles[tile] = (z, c); }
         }
 
@@ -77,7 +79,7 @@ public static class Program
                 Put(position, position.z, legend[sprite.sprite.name]);
                 if (sprite.sprite.name.StartsWith("backgroundGrid"))
                 {
-                    int x = (int)Math.Round(position.x / tileSize), y = (int)Math.Round(position.y / tileSize);
+                    int x = Tile(position.x), y = Tile(position.y);
                     left = Math.Min(left, x); right = Math.Max(right, x); bottom = Math.Min(bottom, y); top = Math.Max(top, y);
                 }
             }
