@@ -629,7 +629,7 @@ public class LogicScript : MonoBehaviour
                 //check for wall impact
                 Vector3 tempVector3 = enemyList[i].transform.position;
                 Vector2Int tempVector2int = getTileFromPosition(tempVector3);
-                if (mainGrid[tempVector2int.x, tempVector2int.y].isWall == 1)
+                if (isInbounds(tempVector2int) && mainGrid[tempVector2int.x, tempVector2int.y].isWall == 1)
                 {
                     if (mainGrid[tempVector2int.x, tempVector2int.y].health > 0)
                     {
@@ -1547,7 +1547,7 @@ public class LogicScript : MonoBehaviour
                 if (currentPieceGrid[x, y].isEmpty != true)
                 {
                     cellSetError(currentPieceGrid[x, y]);
-                    cellSetError(mainGrid[playerX + x, playerY + y]);
+                    if (isInbounds(new Vector2Int(playerX + x, playerY + y))) { cellSetError(mainGrid[playerX + x, playerY + y]); }
                 }
             }
         }
@@ -2043,7 +2043,7 @@ public class LogicScript : MonoBehaviour
                     }
                     if(playerY + tempDetectedY - 1 >= 0)
                     {
-                        if (mainGrid[tempBottomX, playerY + tempDetectedY - 1].isEmpty == false)
+                        if (playerY + tempDetectedY - 1 < sizeY && mainGrid[tempBottomX, playerY + tempDetectedY - 1].isEmpty == false)
                         { return 0; }
                     }
                     else { return 0; }
@@ -2094,7 +2094,7 @@ public class LogicScript : MonoBehaviour
                 {
                     if (playerX + tempDetectedX - 1 >= 0)
                     {
-                        if (mainGrid[playerX + tempDetectedX - 1, tempBottomY].isEmpty == false)
+                        if (tempBottomY < sizeY && mainGrid[playerX + tempDetectedX - 1, tempBottomY].isEmpty == false)
                         { return 0; }
                     }
                     else { return 0; }
@@ -2119,7 +2119,7 @@ public class LogicScript : MonoBehaviour
                 {
                     if (playerX + tempDetectedX+1 < sizeX)
                     {
-                        if (mainGrid[playerX + tempDetectedX + 1, tempBottomY].isEmpty == false)
+                        if (tempBottomY < sizeY && mainGrid[playerX + tempDetectedX + 1, tempBottomY].isEmpty == false)
                         { return 0; }
                     }
                     else { return 0; }
@@ -2388,7 +2388,7 @@ public class LogicScript : MonoBehaviour
         Vector2Int tempVector2Int = getTileFromPosition(enemySpawn.transform.position);
         if (tempVector2Int.y < sizeY)
         {
-            if (pathDirection[tempVector2Int.x + paddingOffset, tempVector2Int.y + paddingOffset] == 1)
+            if (pathDirection[tempVector2Int.x + paddingOffset, tempVector2Int.y + paddingOffset] == 1 && tempVector2Int.y < sizeY - 1)
             {
                 enemySpawn.transform.position = getPositionFromTile(tempVector2Int.x, tempVector2Int.y + 1);
             }

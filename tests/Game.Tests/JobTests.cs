@@ -43,6 +43,14 @@ public class JobTests
         play.Frames(200, "downArrow");
         Assert.Equal(0, play.Cells().Min(c => c.y));
         Assert.True(play.logic.cameraTransform.position.y < 1);
+
+        play = new Play(5); // a Z, its left cell a row up
+        play.Fill(0, 38);
+        play.Drop(); // the next piece comes in above the top row
+        play.Tap("leftArrow");
+        play.Tap("rightArrow");
+        play.Frames(60, "downArrow");
+        Assert.Equal(9, play.Cells().Count);
     }
 
     [Fact]
@@ -108,6 +116,13 @@ public class JobTests
         play.Until(() => play.logic.playerHealth < 20);
         Assert.Equal(19, play.logic.playerHealth);
         Assert.Equal(1, play.Heard("sound: healthHit"));
+
+        play = new Play(1);
+        play.logic.waveList[0].row = 0;
+        play.logic.waveList[1].row = 41; // above the board, as from wave ten
+        play.Drop();
+        play.Until(() => play.logic.playerHealth < 20);
+        Assert.Equal(19, play.logic.playerHealth);
     }
 
     [Fact]
@@ -157,6 +172,13 @@ public class JobTests
         Vector3 tile = play.logic.backgroundGridArray[5, 1].transform.position;
         Assert.Equal((tile.x, tile.y), (play.logic.enemySpawn.transform.position.x, play.logic.enemySpawn.transform.position.y));
         Assert.Equal((0, 1), (play.logic.mainGrid[5, 1].isWall, play.logic.mainGrid[5, 1].isHollow));
+
+        tile = play.logic.backgroundGridArray[5, 39].transform.position;
+        play.logic.enemySpawn.transform.position = new Vector3(tile.x, tile.y, play.logic.enemySpawn.transform.position.z);
+        play.Drop();
+        play.Frames(50);
+        Assert.Equal(2, play.Heard("sound: spawnMove"));
+        Assert.Equal((tile.x, tile.y), (play.logic.enemySpawn.transform.position.x, play.logic.enemySpawn.transform.position.y));
     }
 
     [Fact]

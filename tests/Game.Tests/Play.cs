@@ -2,20 +2,23 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 // The game as the example joins it: its scene, one frame at a time with keys held, and what
-// a player hears (the console's lines).
+// a player hears (the console's lines). A frame whose script throws fails the test.
 public class Play
 {
     public GameScene game;
     public LogicScript logic;
     public StringWriter heard = new StringWriter();
+    public StringWriter errors = new StringWriter();
 
     public Play(int seed, int startingHealth = 20)
     {
         Console.SetOut(heard);
+        Console.SetError(errors);
         game = new GameScene(seed);
         logic = game.logic;
         logic.startingHealth = startingHealth;
@@ -26,6 +29,7 @@ public class Play
     {
         bool running = true;
         for (int i = 0; i < count; i++) { running = game.scene.Frame(keys); }
+        Assert.Equal("", errors.ToString());
         return running;
     }
 

@@ -19,6 +19,13 @@ public class RuleTests
 
         Assert.Equal(0, play.logic.score);
         Assert.Equal("BadCell(Clone)", play.logic.mainGrid[5, 0].gameObject.name);
+
+        play = new Play(1);
+        play.Fill(0, 37);
+        play.Drop(); // the next piece comes in partly above the top row
+        play.Fill(5, 0);
+        play.Frames(1);
+        Assert.Equal(2, play.Cells().Count(c => c.y == 39 && play.logic.mainGrid[c.x, c.y].gameObject.name.StartsWith("Bad")));
     }
 
     [Fact]
