@@ -568,7 +568,7 @@ public class LogicScript : MonoBehaviour
 
         if(waveActive > 0 && Time.time - lastSpawnTime > spawnSpeed)
         {
-            int tempFinishedWaves = 0;
+            int tempWavesLeft = 0;
             for(int i = waveNumber-1; i >= 0; i--)
             {
                 if (waveList[i].enemyList.Count > 0)
@@ -590,10 +590,10 @@ public class LogicScript : MonoBehaviour
 
                 if(waveList[i].enemyList.Count > 0)
                 {
-                    tempFinishedWaves = 1;
+                    tempWavesLeft = 1;
                 }
             }
-            if (tempFinishedWaves == 0) { waveActive = 0; }
+            if (tempWavesLeft == 0) { waveActive = 0; }
         }
     }
 
@@ -611,19 +611,19 @@ public class LogicScript : MonoBehaviour
             //get enemy movement
             lowestWaveEnemyAlive = 9999;
             highestWaveEnemyAlive = 0;
-            int tempEnemyNumberInWave = 0;
+            int tempEnemyWave = 0;
             int tempBreak = 0;
             for (int i = 0; i < enemyList.Count; i++)
             {
                 tempBreak = 0;
-                tempEnemyNumberInWave = enemyList[i].GetComponent<EnemyScript>().type;
-                if (tempEnemyNumberInWave < lowestWaveEnemyAlive)
+                tempEnemyWave = enemyList[i].GetComponent<EnemyScript>().type;
+                if (tempEnemyWave < lowestWaveEnemyAlive)
                 {
-                    lowestWaveEnemyAlive = tempEnemyNumberInWave;
+                    lowestWaveEnemyAlive = tempEnemyWave;
                 }
-                if (tempEnemyNumberInWave > highestWaveEnemyAlive)
+                if (tempEnemyWave > highestWaveEnemyAlive)
                 {
-                    highestWaveEnemyAlive = tempEnemyNumberInWave;
+                    highestWaveEnemyAlive = tempEnemyWave;
                 }
 
                 //check for wall impact
@@ -653,8 +653,8 @@ public class LogicScript : MonoBehaviour
                 {
                     int tempDoMinorMovement = 0;
                     Vector2 tempXY = getPositionFromTile(tempVector2int.x, tempVector2int.y);
-                    Vector3 tempVector3delta = new Vector3(tempXY.x, tempXY.y, 0);
-                    Vector2 tempCenterDelta = tempVector3 - tempVector3delta;
+                    Vector3 tempTileCenter = new Vector3(tempXY.x, tempXY.y, 0);
+                    Vector2 tempCenterDelta = tempVector3 - tempTileCenter;
 
                     if (enemyMovementList[i].y > 0)
                     {
@@ -1059,8 +1059,8 @@ public class LogicScript : MonoBehaviour
                 for (int j = 0; j < enemyList.Count; j++)
                 {
                     Transform tempEnemy = enemyList[j].transform;
-                    Vector3 tempVectorB = tempEnemy.position - tempVector;
-                    float tempSqrDistance = tempVectorB.sqrMagnitude;
+                    Vector3 tempToEnemy = tempEnemy.position - tempVector;
+                    float tempSqrDistance = tempToEnemy.sqrMagnitude;
 
                     if (tempSqrDistance < tempShortestDistance)
                     {
@@ -1071,8 +1071,8 @@ public class LogicScript : MonoBehaviour
                 }
                 if (closestEnemy != null)
                 {
-                    Vector3 tempVectorC = (closestEnemy.position - tempVector).normalized;
-                    Quaternion tempQuaternion = Quaternion.AngleAxis(Mathf.Atan2(tempVectorC.y, tempVectorC.x) * Mathf.Rad2Deg, Vector3.forward);
+                    Vector3 tempDirection = (closestEnemy.position - tempVector).normalized;
+                    Quaternion tempQuaternion = Quaternion.AngleAxis(Mathf.Atan2(tempDirection.y, tempDirection.x) * Mathf.Rad2Deg, Vector3.forward);
                     tempTowerObject.transform.rotation = tempQuaternion;
                 }
             }
@@ -1145,19 +1145,19 @@ public class LogicScript : MonoBehaviour
         //label (start) from the bottom of the open defence area
         for(int x = paddingOffset; x < sizeX + paddingOffset; x++)
         {
-            int tempBlockNotestListed = 1;
+            int tempOpenToTop = 1;
             for (int y = sizeY + paddingOffset -1; y > paddingOffset-1; y--)
             {
                 if (x >= paddingOffset && y >= paddingOffset && x < paddingOffset + sizeX && y < paddingOffset + sizeY)
                 {
                     if (mainGrid[x - paddingOffset, y - paddingOffset].isEmpty || mainGrid[x - paddingOffset, y - paddingOffset].isHollow == 1)
                     {
-                        if (tempBlockNotestListed == 1)
+                        if (tempOpenToTop == 1)
                         {
                             pathDirection[x, y] = 1;
                             pathLength[x, y] = sizeY + paddingOffset - y;
                         }
-                        else if (tempBlockNotestListed == 0)
+                        else if (tempOpenToTop == 0)
                         {
                             pathDirection[x, y] = 0;
                             pathLength[x, y] = 9999;
@@ -1165,13 +1165,13 @@ public class LogicScript : MonoBehaviour
                     }
                     else
                     {
-                        tempBlockNotestListed = 0;
+                        tempOpenToTop = 0;
                         pathLength[x, y] = -1;
                     }
                 }
                 else
                 {
-                    tempBlockNotestListed = 0;
+                    tempOpenToTop = 0;
                     pathLength[x, y] = -1;
                 }
             }
@@ -1378,11 +1378,11 @@ public class LogicScript : MonoBehaviour
             }
         }
 
-        int tempNotListed = 0;
+        int tempSpotTaken = 0;
         int tempChosenPos = -1;
         for (int i = 0; i < tempSpotList.Count; i++)
         {
-            tempNotListed = 0;
+            tempSpotTaken = 0;
             for (int j = 0; j < towerList.Count; j++)
             {
                 TowerObject tempTowerObject = towerList[j].GetComponent<TowerObject>();
@@ -1392,15 +1392,15 @@ public class LogicScript : MonoBehaviour
                     {
                         if (tempTowerObject.y == tempSpotList[i].y)
                         {
-                            tempNotListed = 1;
+                            tempSpotTaken = 1;
                         }
                     }
                 }
             }
 
-            if(nextPieceGrid[tempSpotList[i].x,tempSpotList[i].y].isWall == 1) { tempNotListed = 1; }
+            if(nextPieceGrid[tempSpotList[i].x,tempSpotList[i].y].isWall == 1) { tempSpotTaken = 1; }
 
-            if (tempNotListed == 0)
+            if (tempSpotTaken == 0)
             {
                 tempChosenPos = i;
                 break;
@@ -1469,11 +1469,11 @@ public class LogicScript : MonoBehaviour
             }
         }
 
-        int tempNotListed = 0;
+        int tempSpotTaken = 0;
         int tempChosenPos = -1;
         for (int i = 0; i < tempSpotList.Count; i++)
         {
-            tempNotListed = 0;
+            tempSpotTaken = 0;
             for (int j = 0; j < towerList.Count; j++)
             {
                 TowerObject tempTowerObject = towerList[j].GetComponent<TowerObject>();
@@ -1483,15 +1483,15 @@ public class LogicScript : MonoBehaviour
                     {
                         if (tempTowerObject.y == tempSpotList[i].y)
                         {
-                            tempNotListed = 1;
+                            tempSpotTaken = 1;
                         }
                     }
                 }
             }
 
-            if (currentPieceGrid[tempSpotList[i].x, tempSpotList[i].y].isWall == 1) { tempNotListed = 1; }
+            if (currentPieceGrid[tempSpotList[i].x, tempSpotList[i].y].isWall == 1) { tempSpotTaken = 1; }
 
-            if (tempNotListed == 0)
+            if (tempSpotTaken == 0)
             {
                 tempChosenPos = i;
                 break;
@@ -1760,8 +1760,8 @@ public class LogicScript : MonoBehaviour
     {
         int tempX = playerX;
         int tempY = playerY;
-        cellObject[,] tempArray = new cellObject[4, 4];
-        int[,] tempTowerArray = new int[4, 4];
+        cellObject[,] tempRotatedGrid = new cellObject[4, 4];
+        int[,] tempRotatedMap = new int[4, 4];
 
         for (int i = 0; i < towerList.Count; i++)
         {
@@ -1783,8 +1783,8 @@ public class LogicScript : MonoBehaviour
         {
             for (int x = 0; x < 4; x++)
             {
-                tempTowerArray[x, y] = 0;
-                tempArray[x, y] = new cellObject();
+                tempRotatedMap[x, y] = 0;
+                tempRotatedGrid[x, y] = new cellObject();
             }
         }
 
@@ -1792,8 +1792,8 @@ public class LogicScript : MonoBehaviour
         {
             for (int x = 0; x < pieceSize; x++)
             {
-                tempTowerArray[x, pieceSize - 1 - y] = currentPieceMap[y, x];
-                cellCopyTypeAtoBNoObject(currentPieceGrid[y, x], tempArray[x, pieceSize - 1 - y]);
+                tempRotatedMap[x, pieceSize - 1 - y] = currentPieceMap[y, x];
+                cellCopyTypeAtoBNoObject(currentPieceGrid[y, x], tempRotatedGrid[x, pieceSize - 1 - y]);
             }
         }
         int tempHitSomething = 0;
@@ -1805,7 +1805,7 @@ public class LogicScript : MonoBehaviour
                 Vector2Int tempVector2Int = new Vector2Int(tempX + y, tempY + x);
                 if (isInbounds(tempVector2Int))
                 {
-                    if (tempArray[y, x].isEmpty == false && mainGrid[tempVector2Int.x + tempShiftDirection, tempVector2Int.y].isEmpty == false)
+                    if (tempRotatedGrid[y, x].isEmpty == false && mainGrid[tempVector2Int.x + tempShiftDirection, tempVector2Int.y].isEmpty == false)
                     {
                         tempHitSomething = 1;
                     }
@@ -1832,7 +1832,7 @@ public class LogicScript : MonoBehaviour
                         for (int x = 0; x < pieceSize; x++)
                         {
                             Vector2Int tempVector2Int = new Vector2Int(tempX + y + tempShiftDirection, tempY + x);
-                            if (tempArray[y, x].isEmpty == false)
+                            if (tempRotatedGrid[y, x].isEmpty == false)
                             {
                                 if (isInbounds(tempVector2Int))
                                 {
@@ -1863,7 +1863,7 @@ public class LogicScript : MonoBehaviour
                             for (int x = 0; x < pieceSize; x++)
                             {
                                 Vector2Int tempVector2Int = new Vector2Int(tempX + y + tempShiftDirection, tempY + x);
-                                if (tempArray[y, x].isEmpty == false)
+                                if (tempRotatedGrid[y, x].isEmpty == false)
                                 {
                                     if (isInbounds(tempVector2Int))
                                     {
@@ -1893,7 +1893,7 @@ public class LogicScript : MonoBehaviour
                         for (int x = 0; x < pieceSize; x++)
                         {
                             Vector2Int tempVector2Int = new Vector2Int(tempX + y + tempShiftDirection, tempY + x);
-                            if (tempArray[y, x].isEmpty == false)
+                            if (tempRotatedGrid[y, x].isEmpty == false)
                             {
                                 if (isInbounds(tempVector2Int))
                                 {
@@ -1924,7 +1924,7 @@ public class LogicScript : MonoBehaviour
                             for (int x = 0; x < pieceSize; x++)
                             {
                                 Vector2Int tempVector2Int = new Vector2Int(tempX + y + tempShiftDirection, tempY + x);
-                                if (tempArray[y, x].isEmpty == false)
+                                if (tempRotatedGrid[y, x].isEmpty == false)
                                 {
                                     if (isInbounds(tempVector2Int))
                                     {
@@ -1948,14 +1948,14 @@ public class LogicScript : MonoBehaviour
         if (tempHitSomething == 0)
         {
             playerX += tempShiftDirection;
-            currentPieceMap = tempTowerArray;
+            currentPieceMap = tempRotatedMap;
             if (tempHitSomething == 0)
             {
                 for (int y = 0; y < 4; y++)
                 {
                     for (int x = 0; x < 4; x++)
                     {
-                        cellCopyTypeAtoB(tempArray[x,y], currentPieceGrid[x,y]);
+                        cellCopyTypeAtoB(tempRotatedGrid[x,y], currentPieceGrid[x,y]);
                     }
                 }
 
@@ -1963,19 +1963,19 @@ public class LogicScript : MonoBehaviour
                 {
                     for (int x = 0; x < 4; x++)
                     {
-                        if(tempTowerArray[x,y] >999 && tempTowerArray[x, y] < 2000)
+                        if(tempRotatedMap[x,y] >999 && tempRotatedMap[x, y] < 2000)
                         {
-                            TowerObject tempTowerObject = towerList[tempTowerArray[x, y] - 1000].GetComponent<TowerObject>();
+                            TowerObject tempTowerObject = towerList[tempRotatedMap[x, y] - 1000].GetComponent<TowerObject>();
                             tempTowerObject.x = x;
                             tempTowerObject.y = y;
-                            tempTowerArray[x, y] = 1;                            
+                            tempRotatedMap[x, y] = 1;                            
                         }
-                        if (tempTowerArray[x, y] >= 2000)
+                        if (tempRotatedMap[x, y] >= 2000)
                         {
-                            TowerObject tempTowerObject = towerList[tempTowerArray[x, y] - 2000].GetComponent<TowerObject>();
+                            TowerObject tempTowerObject = towerList[tempRotatedMap[x, y] - 2000].GetComponent<TowerObject>();
                             tempTowerObject.x = x;
                             tempTowerObject.y = y;
-                            tempTowerArray[x, y] = 2;
+                            tempRotatedMap[x, y] = 2;
                         }
                     }
                 }
@@ -2082,7 +2082,7 @@ public class LogicScript : MonoBehaviour
         {
             for (int i = pieceMapLowY; i < pieceMapHighY + 1; i++)
             {
-                int tempBottomY = playerY + i;
+                int tempRowY = playerY + i;
                 int tempDetectedX = 0;
                 for (int j = 0; j < 4; j++)
                 {
@@ -2094,7 +2094,7 @@ public class LogicScript : MonoBehaviour
                 {
                     if (playerX + tempDetectedX - 1 >= 0)
                     {
-                        if (tempBottomY < sizeY && mainGrid[playerX + tempDetectedX - 1, tempBottomY].isEmpty == false)
+                        if (tempRowY < sizeY && mainGrid[playerX + tempDetectedX - 1, tempRowY].isEmpty == false)
                         { return 0; }
                     }
                     else { return 0; }
@@ -2107,7 +2107,7 @@ public class LogicScript : MonoBehaviour
         {
             for (int i = pieceMapLowY; i < pieceMapHighY + 1; i++)
             {
-                int tempBottomY = playerY + i;
+                int tempRowY = playerY + i;
                 int tempDetectedX = 0;
                 for (int j = 3; j > -1; j--)
                 {
@@ -2119,7 +2119,7 @@ public class LogicScript : MonoBehaviour
                 {
                     if (playerX + tempDetectedX+1 < sizeX)
                     {
-                        if (tempBottomY < sizeY && mainGrid[playerX + tempDetectedX + 1, tempBottomY].isEmpty == false)
+                        if (tempRowY < sizeY && mainGrid[playerX + tempDetectedX + 1, tempRowY].isEmpty == false)
                         { return 0; }
                     }
                     else { return 0; }
@@ -2154,14 +2154,14 @@ public class LogicScript : MonoBehaviour
         Vector3 tempVector3 = new Vector3(offsetX + (float)x * backgroundScale, offsetY + (float)y * backgroundScale, -0.14f);
         Transform closestEnemy = null;
         float tempShortestDistance = Mathf.Infinity;
-        Vector3 tempVectorCasting = getPositionFromTile(x, y);
+        Vector3 tempTowerPosition = getPositionFromTile(x, y);
 
         //find closest enemy
         for (int i = 0; i < enemyList.Count; i++)
         {
             Transform tempEnemy = enemyList[i].transform;
-            Vector3 tempVectorB = tempEnemy.position - tempVectorCasting;
-            float tempSqrDistance = tempVectorB.sqrMagnitude;
+            Vector3 tempToEnemy = tempEnemy.position - tempTowerPosition;
+            float tempSqrDistance = tempToEnemy.sqrMagnitude;
 
             if (tempSqrDistance < tempShortestDistance)
             {
