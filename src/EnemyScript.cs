@@ -17,7 +17,7 @@ public class EnemyScript : MonoBehaviour
         {
             type = 6;
         }
-        health = type * (1+ (float)type / 6f) * .6f;
+        health = type * (1+ type / 6f) * .6f;
     }
 
     // Update is called once per frame

@@ -634,7 +634,7 @@ public class LogicScript : MonoBehaviour
                     if (mainGrid[tempVector2int.x, tempVector2int.y].health > 0)
                     {
                         mainGrid[tempVector2int.x, tempVector2int.y].health--;
-                        float tempAlpha = (float)mainGrid[tempVector2int.x, tempVector2int.y].health * 0.060f + 0.400f;
+                        float tempAlpha = mainGrid[tempVector2int.x, tempVector2int.y].health * 0.060f + 0.400f;
                         mainGrid[tempVector2int.x, tempVector2int.y].gameObject.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, tempAlpha);
 
                         Destroy(enemyList[i]);
@@ -728,7 +728,7 @@ public class LogicScript : MonoBehaviour
     {
         //move camera up/down to lowest wall incase of remove
         Vector2 tempVector = getPositionFromTile(0, highestBrick);
-        if (tempVector.y - 1 > cameraTransform.transform.position.y)
+        if (tempVector.y - 1 > cameraTransform.position.y)
         {
             cameraTransform.position = new Vector3(cameraTransform.position.x, tempVector.y - 1, cameraTransform.position.z);
             updateNextPieceMapLocation();
@@ -736,14 +736,14 @@ public class LogicScript : MonoBehaviour
 
         //move camera down if needed
         tempVector = getPositionFromTile(playerX, playerY);
-        if (tempVector.y - 5.0f / 2.0f > cameraTransform.transform.position.y)
+        if (tempVector.y - 5.0f / 2.0f > cameraTransform.position.y)
         {
             cameraTransform.position = new Vector3(cameraTransform.position.x, tempVector.y - 5.0f / 2.0f, cameraTransform.position.z);
             updateNextPieceMapLocation();
         }
 
         //move camera up if needed
-        if (tempVector.y + 5.0f / 2.0f < cameraTransform.transform.position.y)
+        if (tempVector.y + 5.0f / 2.0f < cameraTransform.position.y)
         {
             cameraTransform.position = new Vector3(cameraTransform.position.x, tempVector.y + 5.0f / 2.0f, cameraTransform.position.z);
             updateNextPieceMapLocation();
@@ -760,14 +760,14 @@ public class LogicScript : MonoBehaviour
                 Vector2 tempXY = getPositionFromNextTile(x, y);
                 tempXY.y += cameraTransform.position.y;
                 nextPieceGrid[x, y].setWorldPosition(tempXY);
-                nextPieceGridArrayBackground[x, y].transform.position = new Vector3(nextTileOffsetX + (float)x * backgroundScale, cameraTransform.position.y + (nextTileOffsetY + (float)y * backgroundScale), zLayerBackground);
+                nextPieceGridArrayBackground[x, y].transform.position = new Vector3(nextTileOffsetX + x * backgroundScale, cameraTransform.position.y + (nextTileOffsetY + y * backgroundScale), zLayerBackground);
             }
         }
     }
 
     void debugArray()
     {
-        string tempString = new string("");
+        string tempString = "";
         for (int y = sizeY + paddingOffset - 1; y >= 0; y--)
         {
             tempString += "\n";
@@ -873,15 +873,15 @@ public class LogicScript : MonoBehaviour
                 GameObject tempObject;
                 if (nextPieceMap[x, y] == 1)
                 {
-                    tempObject = Instantiate(TowerCell, new Vector3(nextTileOffsetX + (float)x * backgroundScale, cameraTransform.position.y + (nextTileOffsetY + (float)y * backgroundScale), 0f), Quaternion.identity);
+                    tempObject = Instantiate(TowerCell, new Vector3(nextTileOffsetX + x * backgroundScale, cameraTransform.position.y + (nextTileOffsetY + y * backgroundScale), 0f), Quaternion.identity);
                 }
                 else if(nextPieceMap[x,y] == 2)
                 {
-                    tempObject = Instantiate(PathCell, new Vector3(nextTileOffsetX + (float)x * backgroundScale, cameraTransform.position.y + (nextTileOffsetY + (float)y * backgroundScale), 0f), Quaternion.identity);
+                    tempObject = Instantiate(PathCell, new Vector3(nextTileOffsetX + x * backgroundScale, cameraTransform.position.y + (nextTileOffsetY + y * backgroundScale), 0f), Quaternion.identity);
                 }
                 else
                 {
-                    tempObject = Instantiate(backgroundGrid, new Vector3(nextTileOffsetX + (float)x * backgroundScale, cameraTransform.position.y + (nextTileOffsetY + (float)y * backgroundScale), 0f), Quaternion.identity);
+                    tempObject = Instantiate(backgroundGrid, new Vector3(nextTileOffsetX + x * backgroundScale, cameraTransform.position.y + (nextTileOffsetY + y * backgroundScale), 0f), Quaternion.identity);
                 }
                 tempObject.transform.localScale = new Vector3(1, 1, 1);
                 nextPieceGridArray[x, y] = tempObject;
@@ -906,7 +906,7 @@ public class LogicScript : MonoBehaviour
                 {
                     if(mainGrid[x,y].isSolid == 1)
                     {
-                        tempObject = Instantiate(TowerCell, new Vector3(offsetX + (float)x * backgroundScale, offsetY + (float)y * backgroundScale, zLayerTower), Quaternion.identity);
+                        tempObject = Instantiate(TowerCell, new Vector3(offsetX + x * backgroundScale, offsetY + y * backgroundScale, zLayerTower), Quaternion.identity);
                         tempObject.transform.localScale = new Vector3(1, 1, 1);
                         activePartsGridArray[x, y] = tempObject;
                     }
@@ -915,11 +915,11 @@ public class LogicScript : MonoBehaviour
                     {
                         if (mainGrid[x, y].isWall == 1)
                         {
-                            tempObject = Instantiate(wall, new Vector3(offsetX + (float)x * backgroundScale, offsetY + (float)y * backgroundScale, zLayerTower+0.01f), Quaternion.identity);
+                            tempObject = Instantiate(wall, new Vector3(offsetX + x * backgroundScale, offsetY + y * backgroundScale, zLayerTower+0.01f), Quaternion.identity);
                             tempObject.transform.localScale = new Vector3(1, 1, 1);
                             activePartsGridArray[x, y] = tempObject;
                         }
-                        tempObject = Instantiate(PathCell, new Vector3(offsetX + (float)x * backgroundScale, offsetY + (float)y * backgroundScale, zLayerTower), Quaternion.identity);
+                        tempObject = Instantiate(PathCell, new Vector3(offsetX + x * backgroundScale, offsetY + y * backgroundScale, zLayerTower), Quaternion.identity);
                         tempObject.transform.localScale = new Vector3(1, 1, 1);
                         activePartsGridArray[x, y] = tempObject;
                     }
@@ -930,14 +930,14 @@ public class LogicScript : MonoBehaviour
                 {
                     if (mainGrid[x, y].isSolid == 1)
                     {
-                        tempObject = Instantiate(BadCell, new Vector3(offsetX + (float)x * backgroundScale, offsetY + (float)y * backgroundScale, zLayerTower), Quaternion.identity);
+                        tempObject = Instantiate(BadCell, new Vector3(offsetX + x * backgroundScale, offsetY + y * backgroundScale, zLayerTower), Quaternion.identity);
                         tempObject.transform.localScale = new Vector3(1, 1, 1);
                         activePartsGridArray[x, y] = tempObject;
                     }
 
                     if (mainGrid[x, y].isHollow == 1)
                     {
-                        tempObject = Instantiate(BadPath, new Vector3(offsetX + (float)x * backgroundScale, offsetY + (float)y * backgroundScale, zLayerTower), Quaternion.identity);
+                        tempObject = Instantiate(BadPath, new Vector3(offsetX + x * backgroundScale, offsetY + y * backgroundScale, zLayerTower), Quaternion.identity);
                         tempObject.transform.localScale = new Vector3(1, 1, 1);
                         activePartsGridArray[x, y] = tempObject;
                     }
@@ -978,7 +978,7 @@ public class LogicScript : MonoBehaviour
             {
                 GameObject tempObject;
 
-                Vector3 tempVector3 = new Vector3(offsetX + (float)x * backgroundScale, offsetY + (float)y * backgroundScale, -0.01f);
+                Vector3 tempVector3 = new Vector3(offsetX + x * backgroundScale, offsetY + y * backgroundScale, -0.01f);
                 Color tempColor = new Color(1.0f, 0.0f, 0.0f, 0.75f);
 
                 if (pathDirection[x + paddingOffset, y + paddingOffset] == 0 && y >= 0)
@@ -1418,7 +1418,7 @@ public class LogicScript : MonoBehaviour
             {
                 //add a tower
                 cellSetTower(nextPieceGrid[tempSpotList[tempChosenPos].x, tempSpotList[tempChosenPos].y]);
-                Vector3 tempVector3 = new Vector3(nextTileOffsetX + (float)tempSpotList[tempChosenPos].x * backgroundScale, nextTileOffsetY + (float)tempSpotList[tempChosenPos].y * backgroundScale, -0.25f);
+                Vector3 tempVector3 = new Vector3(nextTileOffsetX + tempSpotList[tempChosenPos].x * backgroundScale, nextTileOffsetY + tempSpotList[tempChosenPos].y * backgroundScale, -0.25f);
                 GameObject tempTower;
                 if (UnityEngine.Random.Range(0, 2) == 0)
                 {
@@ -2140,18 +2140,18 @@ public class LogicScript : MonoBehaviour
     }
     Vector2 getPositionFromTile(int x, int y)
     {
-        Vector2 tempVector2 = new Vector2(offsetX + (float)x * backgroundScale, offsetY + (float)y * backgroundScale);
+        Vector2 tempVector2 = new Vector2(offsetX + x * backgroundScale, offsetY + y * backgroundScale);
         return tempVector2;
     }
     Vector2 getPositionFromNextTile(int x, int y)
     {
-        Vector2 tempVector2 = new Vector2(nextTileOffsetX + (float)x * backgroundScale, nextTileOffsetY + (float)y * backgroundScale);
+        Vector2 tempVector2 = new Vector2(nextTileOffsetX + x * backgroundScale, nextTileOffsetY + y * backgroundScale);
         return tempVector2;
     }
 
     int fireBullet(TowerObject towerScript, int x, int y)
     {
-        Vector3 tempVector3 = new Vector3(offsetX + (float)x * backgroundScale, offsetY + (float)y * backgroundScale, -0.14f);
+        Vector3 tempVector3 = new Vector3(offsetX + x * backgroundScale, offsetY + y * backgroundScale, -0.14f);
         Transform closestEnemy = null;
         float tempShortestDistance = Mathf.Infinity;
         Vector3 tempTowerPosition = getPositionFromTile(x, y);
@@ -2356,11 +2356,11 @@ public class LogicScript : MonoBehaviour
                 GameObject tempObject;
                 if (isWaveRow(y) > 0)
                 {
-                    tempObject = Instantiate(backgroundGridTrigger, new Vector3(offsetX + (float)x * backgroundScale, offsetY + (float)y * backgroundScale, 0.1f), Quaternion.identity);
+                    tempObject = Instantiate(backgroundGridTrigger, new Vector3(offsetX + x * backgroundScale, offsetY + y * backgroundScale, 0.1f), Quaternion.identity);
                 }
                 else
                 {
-                    tempObject = Instantiate(backgroundGrid, new Vector3(offsetX + (float)x * backgroundScale, offsetY + (float)y * backgroundScale, 0.1f), Quaternion.identity);
+                    tempObject = Instantiate(backgroundGrid, new Vector3(offsetX + x * backgroundScale, offsetY + y * backgroundScale, 0.1f), Quaternion.identity);
                 }
                 tempObject.transform.localScale = new Vector3(1, 1, 1);
                 backgroundGridArray[x, y] = tempObject;
@@ -2379,7 +2379,7 @@ public class LogicScript : MonoBehaviour
 
     void createGameObject(ref GameObject targetGameObject, GameObject prefabGameObject, int x, int y, float z)
     {
-        targetGameObject = Instantiate(prefabGameObject, new Vector3(offsetX + (float)x * backgroundScale, offsetY + (float)y * backgroundScale, z), Quaternion.identity);
+        targetGameObject = Instantiate(prefabGameObject, new Vector3(offsetX + x * backgroundScale, offsetY + y * backgroundScale, z), Quaternion.identity);
         targetGameObject.transform.localScale = new Vector3(1, 1, 1);
     }
 
@@ -2474,7 +2474,7 @@ public class LogicScript : MonoBehaviour
             if(cell.isWall == 1)
             {
                 cell.newGameObject(wall);
-                float tempAlpha = (float)cell.health * 0.060f + 0.400f;
+                float tempAlpha = cell.health * 0.060f + 0.400f;
                 cell.gameObject.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, tempAlpha);
                 return;
             }
