@@ -207,14 +207,14 @@ public class LogicScript : MonoBehaviour
         startingTopLine = sizeY;
         topLine = startingTopLine;
         if (topLine > sizeY) { topLine = sizeY; }
-        currentPieceMap = new int[4, 4];
-        nextPieceMap = new int[4, 4];
+        currentPieceMap = new int[pieceGridSize, pieceGridSize];
+        nextPieceMap = new int[pieceGridSize, pieceGridSize];
         pendingClear = new int[sizeY + paddingOffset * 2];
 
         //create background and next piece grid
-        for (int y = 0; y < 4; y++)
+        for (int y = 0; y < pieceGridSize; y++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < pieceGridSize; x++)
             {
                 Vector2 tempXY = getPositionFromNextTile(x, y);
                 GameObject tempObject = Instantiate(backgroundGrid, new Vector3(tempXY.x, tempXY.y, zLayerBackground), Quaternion.identity);
@@ -753,9 +753,9 @@ public class LogicScript : MonoBehaviour
     void updateNextPieceMapLocation()
     {
         //move the next piece display around to fit the camera
-        for (int y = 0; y < 4; y++)
+        for (int y = 0; y < pieceGridSize; y++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < pieceGridSize; x++)
             {
                 Vector2 tempXY = getPositionFromNextTile(x, y);
                 tempXY.y += cameraTransform.position.y;
@@ -862,9 +862,9 @@ public class LogicScript : MonoBehaviour
     void drawNextPiece()
     {
         //draw and remove next piece
-        for (int y = 0; y < 4; y++)
+        for (int y = 0; y < pieceGridSize; y++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < pieceGridSize; x++)
             {
                 if (nextPieceGridArray[x, y])
                 {
@@ -1213,9 +1213,9 @@ public class LogicScript : MonoBehaviour
         if(playerY < 6) { playerY = 6; }
         if (playerY > sizeY) { playerY = sizeY; }
 
-        for (int y = 0; y < 4; y++)
+        for (int y = 0; y < pieceGridSize; y++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < pieceGridSize; x++)
             {
                 currentPieceMap[x, y] = nextPieceMap[x, y];
                 pieceSize = nextPieceSize;
@@ -1242,9 +1242,9 @@ public class LogicScript : MonoBehaviour
     void generateNextPiece()
     {
         //clear next piece grid
-        for (int y = 0; y < 4; y++)
+        for (int y = 0; y < pieceGridSize; y++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < pieceGridSize; x++)
             {
                 nextPieceMap[x, y] = 0;
             }
@@ -1324,9 +1324,9 @@ public class LogicScript : MonoBehaviour
                 firstPieceOfLevel = 0;
                 tempColor = 1;
             }
-            for(int y = 0; y < 4; y++)
+            for(int y = 0; y < pieceGridSize; y++)
             {
-                for (int x = 0; x < 4; x++)
+                for (int x = 0; x < pieceGridSize; x++)
                 {
                     if (nextPieceMap[x, y] > 0) { nextPieceMap[x, y] = tempColor; }
                 }
@@ -1334,9 +1334,9 @@ public class LogicScript : MonoBehaviour
         }
 
         //set the corresponding grids
-        for (int y = 0; y < 4; y++)
+        for (int y = 0; y < pieceGridSize; y++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < pieceGridSize; x++)
             {
                 if (nextPieceMap[x, y] == 0) { cellSetEmpty(nextPieceGrid[x, y]); }
                 if (nextPieceMap[x, y] == 1)
@@ -1355,9 +1355,9 @@ public class LogicScript : MonoBehaviour
     {
         List<Vector2Int> tempSpotList = new List<Vector2Int>();
 
-        for (int y = 0; y < 4; y++)
+        for (int y = 0; y < pieceGridSize; y++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < pieceGridSize; x++)
             {
                 if (nextPieceMap[x, y] == 1)
                 {
@@ -1366,9 +1366,9 @@ public class LogicScript : MonoBehaviour
                 }
             }
         }
-        for (int y = 0; y < 4; y++)
+        for (int y = 0; y < pieceGridSize; y++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < pieceGridSize; x++)
             {
                 if (nextPieceMap[x, y] == 2)
                 {
@@ -1446,9 +1446,9 @@ public class LogicScript : MonoBehaviour
     {
         List<Vector2Int> tempSpotList = new List<Vector2Int>();
 
-        for (int y = 0; y < 4; y++)
+        for (int y = 0; y < pieceGridSize; y++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < pieceGridSize; x++)
             {
                 if (currentPieceMap[x, y] == 1)
                 {
@@ -1457,9 +1457,9 @@ public class LogicScript : MonoBehaviour
                 }
             }
         }
-        for (int y = 0; y < 4; y++)
+        for (int y = 0; y < pieceGridSize; y++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < pieceGridSize; x++)
             {
                 if (currentPieceMap[x, y] == 2)
                 {
@@ -1540,9 +1540,9 @@ public class LogicScript : MonoBehaviour
 
     void showErrorPendingPiece()
     {
-        for(int y = 0; y < 4; y++)
+        for(int y = 0; y < pieceGridSize; y++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < pieceGridSize; x++)
             {
                 if (currentPieceGrid[x, y].isEmpty != true)
                 {
@@ -1555,9 +1555,9 @@ public class LogicScript : MonoBehaviour
 
     void clearAllErrors()
     {
-        for (int y = 0; y < 4; y++)
+        for (int y = 0; y < pieceGridSize; y++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < pieceGridSize; x++)
             {
                 Vector2Int tempVector2Int = new Vector2Int(playerX + x, playerY + y);
                 if (isInbounds(tempVector2Int))
@@ -1579,9 +1579,9 @@ public class LogicScript : MonoBehaviour
 
     void removePendingPiece()
     {
-        for (int y = 0; y < 4; y++)
+        for (int y = 0; y < pieceGridSize; y++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < pieceGridSize; x++)
             {
                 Vector2Int tempVector2Int = new Vector2Int(playerX + x, playerY + y);
                 if (currentPieceGrid[x, y].isEmpty != true)
@@ -1597,9 +1597,9 @@ public class LogicScript : MonoBehaviour
 
     void writePendingPiece()
     {
-        for (int y = 0; y < 4; y++)
+        for (int y = 0; y < pieceGridSize; y++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < pieceGridSize; x++)
             {
                 if (currentPieceGrid[x, y].isEmpty != true)
                 {
@@ -1639,9 +1639,9 @@ public class LogicScript : MonoBehaviour
         }
 
         //reset the timer of placed solid tiles
-        for(int y = 0; y < 4; y++)
+        for(int y = 0; y < pieceGridSize; y++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < pieceGridSize; x++)
             {
                 if(currentPieceMap[x, y] == 1)
                 {
@@ -1760,8 +1760,8 @@ public class LogicScript : MonoBehaviour
     {
         int tempX = playerX;
         int tempY = playerY;
-        cellObject[,] tempRotatedGrid = new cellObject[4, 4];
-        int[,] tempRotatedMap = new int[4, 4];
+        cellObject[,] tempRotatedGrid = new cellObject[pieceGridSize, pieceGridSize];
+        int[,] tempRotatedMap = new int[pieceGridSize, pieceGridSize];
 
         for (int i = 0; i < towerList.Count; i++)
         {
@@ -1779,9 +1779,9 @@ public class LogicScript : MonoBehaviour
             }
         }
 
-        for (int y = 0; y < 4; y++)
+        for (int y = 0; y < pieceGridSize; y++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < pieceGridSize; x++)
             {
                 tempRotatedMap[x, y] = 0;
                 tempRotatedGrid[x, y] = new cellObject();
@@ -1951,17 +1951,17 @@ public class LogicScript : MonoBehaviour
             currentPieceMap = tempRotatedMap;
             if (tempHitSomething == 0)
             {
-                for (int y = 0; y < 4; y++)
+                for (int y = 0; y < pieceGridSize; y++)
                 {
-                    for (int x = 0; x < 4; x++)
+                    for (int x = 0; x < pieceGridSize; x++)
                     {
                         cellCopyTypeAtoB(tempRotatedGrid[x,y], currentPieceGrid[x,y]);
                     }
                 }
 
-                for(int y = 0; y < 4; y++)
+                for(int y = 0; y < pieceGridSize; y++)
                 {
-                    for (int x = 0; x < 4; x++)
+                    for (int x = 0; x < pieceGridSize; x++)
                     {
                         if(tempRotatedMap[x,y] >999 && tempRotatedMap[x, y] < 2000)
                         {
@@ -1982,9 +1982,9 @@ public class LogicScript : MonoBehaviour
             }
             findPieceBounds();
         }
-        for (int y = 0; y < 4; y++)
+        for (int y = 0; y < pieceGridSize; y++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < pieceGridSize; x++)
             {
                 if (currentPieceMap[x, y] > 999 && currentPieceMap[x, y] < 2000)
                 {
@@ -2004,9 +2004,9 @@ public class LogicScript : MonoBehaviour
         int tempTileLowX = 9999;
         int tempTileHighY = -1;
         int tempTileLowY = 9999;
-        for (int y = 0; y < 4; y++)
+        for (int y = 0; y < pieceGridSize; y++)
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < pieceGridSize; x++)
             {
                 if (currentPieceMap[x, y] != 0)
                 {
@@ -2030,7 +2030,7 @@ public class LogicScript : MonoBehaviour
             {
                 int tempBottomX = playerX + i;
                 int tempDetectedY = 0;
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < pieceGridSize; j++)
                 {
                     tempDetectedY = j;
                     if (currentPieceMap[i, j] != 0) { break; }
@@ -2058,7 +2058,7 @@ public class LogicScript : MonoBehaviour
             {
                 int tempTopX = playerX + i;
                 int tempDetectedY = 0;
-                for (int j = 3; j > -1; j--)
+                for (int j = pieceGridSize - 1; j > -1; j--)
                 {
                     tempDetectedY = j;
                     if (currentPieceMap[i, j] != 0) { break; }
@@ -2084,7 +2084,7 @@ public class LogicScript : MonoBehaviour
             {
                 int tempRowY = playerY + i;
                 int tempDetectedX = 0;
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < pieceGridSize; j++)
                 {
                     tempDetectedX = j;
                     if (currentPieceMap[j, i] != 0) { break; }
@@ -2109,7 +2109,7 @@ public class LogicScript : MonoBehaviour
             {
                 int tempRowY = playerY + i;
                 int tempDetectedX = 0;
-                for (int j = 3; j > -1; j--)
+                for (int j = pieceGridSize - 1; j > -1; j--)
                 {
                     tempDetectedX = j;
                     if (currentPieceMap[j, i] != 0) { break; }
@@ -2245,9 +2245,9 @@ public class LogicScript : MonoBehaviour
                 cellSetEmpty(nextPieceGrid[j, i]);
             }
         }
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < pieceGridSize; i++)
         {
-            for (int j = 0; j < 4; j++)
+            for (int j = 0; j < pieceGridSize; j++)
             {
                 currentPieceMap[j, i] = 0;
                 nextPieceMap[j, i] = 0;
@@ -2356,11 +2356,11 @@ public class LogicScript : MonoBehaviour
                 GameObject tempObject;
                 if (isWaveRow(y) > 0)
                 {
-                    tempObject = Instantiate(backgroundGridTrigger, new Vector3(offsetX + x * backgroundScale, offsetY + y * backgroundScale, 0.1f), Quaternion.identity);
+                    tempObject = Instantiate(backgroundGridTrigger, new Vector3(offsetX + x * backgroundScale, offsetY + y * backgroundScale, zLayerBackground), Quaternion.identity);
                 }
                 else
                 {
-                    tempObject = Instantiate(backgroundGrid, new Vector3(offsetX + x * backgroundScale, offsetY + y * backgroundScale, 0.1f), Quaternion.identity);
+                    tempObject = Instantiate(backgroundGrid, new Vector3(offsetX + x * backgroundScale, offsetY + y * backgroundScale, zLayerBackground), Quaternion.identity);
                 }
                 tempObject.transform.localScale = new Vector3(1, 1, 1);
                 backgroundGridArray[x, y] = tempObject;
