@@ -579,8 +579,7 @@ public class LogicScript : MonoBehaviour
 
                     GameObject tempGameobject = Instantiate(enemy, tempVector3, Quaternion.identity);
                     tempGameobject.transform.localScale = new Vector3(1, 1, 1);
-                    SpriteRenderer tempSpriteRenderer = tempGameobject.GetComponent<SpriteRenderer>();
-                    tempSpriteRenderer.color = new Color(1f, 1f, 1f, 1f);
+                    tempGameobject.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 1f);
                     tempGameobject.transform.parent = this.gameObject.transform;
                     tempGameobject.GetComponent<EnemyScript>().type = waveNumber;
                     enemyList.Add(tempGameobject);
@@ -1072,8 +1071,7 @@ public class LogicScript : MonoBehaviour
                 if (closestEnemy != null)
                 {
                     Vector3 tempDirection = (closestEnemy.position - tempVector).normalized;
-                    Quaternion tempQuaternion = Quaternion.AngleAxis(Mathf.Atan2(tempDirection.y, tempDirection.x) * Mathf.Rad2Deg, Vector3.forward);
-                    tempTowerObject.transform.rotation = tempQuaternion;
+                    tempTowerObject.transform.rotation = Quaternion.AngleAxis(Mathf.Atan2(tempDirection.y, tempDirection.x) * Mathf.Rad2Deg, Vector3.forward);
                 }
             }
         }
@@ -1361,8 +1359,7 @@ public class LogicScript : MonoBehaviour
             {
                 if (nextPieceMap[x, y] == 1)
                 {
-                    Vector2Int tempXY = new Vector2Int(x, y);
-                    tempSpotList.Add(tempXY);
+                    tempSpotList.Add(new Vector2Int(x, y));
                 }
             }
         }
@@ -1372,8 +1369,7 @@ public class LogicScript : MonoBehaviour
             {
                 if (nextPieceMap[x, y] == 2)
                 {
-                    Vector2Int tempXY = new Vector2Int(x, y);
-                    tempSpotList.Add(tempXY);
+                    tempSpotList.Add(new Vector2Int(x, y));
                 }
             }
         }
@@ -1452,8 +1448,7 @@ public class LogicScript : MonoBehaviour
             {
                 if (currentPieceMap[x, y] == 1)
                 {
-                    Vector2Int tempXY = new Vector2Int(x, y);
-                    tempSpotList.Add(tempXY);
+                    tempSpotList.Add(new Vector2Int(x, y));
                 }
             }
         }
@@ -1463,8 +1458,7 @@ public class LogicScript : MonoBehaviour
             {
                 if (currentPieceMap[x, y] == 2)
                 {
-                    Vector2Int tempXY = new Vector2Int(x, y);
-                    tempSpotList.Add(tempXY);
+                    tempSpotList.Add(new Vector2Int(x, y));
                 }
             }
         }
@@ -2133,20 +2127,15 @@ public class LogicScript : MonoBehaviour
 
     Vector2Int getTileFromPosition(Vector3 position)
     {
-        Vector2Int tempVector2Int = new Vector2Int(0, 0);
-        tempVector2Int.x = Mathf.FloorToInt((position.x - offsetX) / backgroundScale + 0.5f);
-        tempVector2Int.y = Mathf.FloorToInt((position.y - offsetY) / backgroundScale + 0.5f);
-        return tempVector2Int;
+        return new Vector2Int(Mathf.FloorToInt((position.x - offsetX) / backgroundScale + 0.5f), Mathf.FloorToInt((position.y - offsetY) / backgroundScale + 0.5f));
     }
     Vector2 getPositionFromTile(int x, int y)
     {
-        Vector2 tempVector2 = new Vector2(offsetX + x * backgroundScale, offsetY + y * backgroundScale);
-        return tempVector2;
+        return new Vector2(offsetX + x * backgroundScale, offsetY + y * backgroundScale);
     }
     Vector2 getPositionFromNextTile(int x, int y)
     {
-        Vector2 tempVector2 = new Vector2(nextTileOffsetX + x * backgroundScale, nextTileOffsetY + y * backgroundScale);
-        return tempVector2;
+        return new Vector2(nextTileOffsetX + x * backgroundScale, nextTileOffsetY + y * backgroundScale);
     }
 
     int fireBullet(TowerObject towerScript, int x, int y)
@@ -2178,8 +2167,7 @@ public class LogicScript : MonoBehaviour
             {
                 GameObject tempObject = Instantiate(bullet, tempVector3, Quaternion.identity);
                 tempObject.transform.localScale = new Vector3(1, 1, 1);
-                SpriteRenderer tempSpriteRenderer = tempObject.GetComponent<SpriteRenderer>();
-                tempSpriteRenderer.color = new Color(1, 1, 1, 1);
+                tempObject.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
                 Vector2 tempVector2 = new Vector2(closestEnemy.position.x - tempVector3.x, closestEnemy.position.y - tempVector3.y);
                 tempVector2.Normalize();
                 tempVector2 *= bulletSpeed;

@@ -33,11 +33,8 @@ public class TowerObject : MonoBehaviour
 
     void Start()
     {
-        float yScale;
-
-        yScale = gameObject.transform.parent.GetComponent<LogicScript>().backgroundScale;
         parentScript = gameObject.transform.parent.GetComponent<LogicScript>();
-        xradius = yScale * range;
+        xradius = parentScript.backgroundScale * range;
         yradius = xradius;
         line = gameObject.GetComponent<LineRenderer>();
 
